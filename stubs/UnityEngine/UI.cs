@@ -8,7 +8,7 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public FontStyle fontStyle;
-        public Color color;
+        public Color color = new Color(0, 0, 0);
 
         public RectTransform rectTransform
         {
