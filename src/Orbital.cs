@@ -70,6 +70,7 @@ public class Orbital : MonoBehaviour
         if (dropN.value == 0)
         {
             orbitalName = "_";
+            updateOrbitalInfo();
             return;
         }
         // The name is "n" plus an upper-case letter, for example "2Px". PointCloudManager takes

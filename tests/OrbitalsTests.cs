@@ -127,8 +127,12 @@ public class OrbitalsTests
     }
 
     [Fact]
-    public void choosingNoOrbitalDrawsNothing()
+    public void choosingNoOrbitalDrawsNothingAndRemovesTheOldCloud()
     {
+        run("n 2", "radius 4", "step 1", "generate");
+        Assert.NotEmpty(meshes());
+        run("n 0");
+        Assert.Equal("_", host.singleOrbital.headerText.text);
         run("generate");
         Assert.Null(GameObject.Find("Orbital"));
         Assert.False(host.pointCloudManager.loadingPanel.activeSelf);
