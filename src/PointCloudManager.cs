@@ -350,7 +350,7 @@ public class PointCloudManager : MonoBehaviour
         }
         else if (orbital.Equals("Dz2"))
         {
-            return Mathf.Sqrt(5 / Mathf.PI) * (3 * mycos(i) * mycos(i) - 1) / 4;
+            return Mathf.Sqrt(5 / Mathf.PI) * (3 * mysin(i) * mysin(i) - 1) / 4;
         }
         else if (orbital.Equals("Dxz"))
         {
@@ -362,11 +362,11 @@ public class PointCloudManager : MonoBehaviour
         }
         else if (orbital.Equals("Dxy"))
         {
-            return Mathf.Sqrt(15 / Mathf.PI) * (mysin(i) * mysin(i) * mycos(2 * j)) / 4;
+            return Mathf.Sqrt(15 / Mathf.PI) * (mycos(i) * mycos(i) * mysin(2 * j)) / 4;
         }
         else if (orbital.Equals("D(x2-y2)"))
         {
-            return Mathf.Sqrt(15 / Mathf.PI) * (mysin(i) * mysin(i) * mysin(2 * j)) / 4;
+            return Mathf.Sqrt(15 / Mathf.PI) * (mycos(i) * mycos(i) * mycos(2 * j)) / 4;
         }
         return 0;
     }

@@ -277,4 +277,17 @@ public class OrbitalsTests
         run("drag 0 0");
         Assert.False(host.canvasEvent.onCanvas);
     }
+
+    [Fact]
+    public void dOrbitalsLieAlongTheirAxisAndInTheirPlane()
+    {
+        // The x-z plane's lobes: between the axes when (2xz)^2 outweighs (x^2 - z^2)^2, on them when not.
+        System.Func<float> betweenAxes = () => mean(v => 4 * v.x * v.x * v.z * v.z) / mean(v => (v.x * v.x - v.z * v.z) * (v.x * v.x - v.z * v.z));
+        run("n 3", "l 2", "radius 20", "step 1", "points", "m 2", "generate");
+        Assert.True(mean(v => v.y * v.y) > 2 * mean(v => v.x * v.x));
+        run("m 4", "generate");
+        Assert.True(mean(v => v.y * v.y) < mean(v => v.x * v.x) && betweenAxes() > 2);
+        run("m 0", "generate");
+        Assert.True(mean(v => v.y * v.y) < mean(v => v.x * v.x) && betweenAxes() < 0.5f);
+    }
 }
