@@ -105,11 +105,6 @@ namespace UnityEngine
             get { return active; }
         }
 
-        public bool activeInHierarchy
-        {
-            get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
-        }
-
         public void SetActive(bool value)
         {
             active = value;
