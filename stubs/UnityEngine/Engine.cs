@@ -30,7 +30,7 @@ namespace UnityEngine
         public static void runFrame()
         {
             List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-            collect(roots.ToArray(), behaviours);
+            collect(roots, behaviours);
             foreach (MonoBehaviour behaviour in behaviours)
             {
                 if (!behaviour.started)
@@ -53,7 +53,7 @@ namespace UnityEngine
             Input.endFrame();
         }
 
-        static void collect(IEnumerable<GameObject> objects, List<MonoBehaviour> behaviours)
+        static void collect(List<GameObject> objects, List<MonoBehaviour> behaviours)
         {
             foreach (GameObject obj in objects)
             {
@@ -66,7 +66,7 @@ namespace UnityEngine
                             behaviours.Add(behaviour);
                         }
                     }
-                    collect(obj.transform.children.ToArray(), behaviours);
+                    collect(obj.transform.children, behaviours);
                 }
             }
         }
