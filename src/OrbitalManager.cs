@@ -13,7 +13,7 @@ public class OrbitalManager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Fixed capacity: adding more than 20 panels would index past the end of this array.
+        // Fixed capacity: addOrbital adds no panel once all 20 slots are filled.
         hybridizedPanelArray = new GameObject[20];//As the max number of orbitals, we assume 20
         // There is always at least one panel, and removeOrbital never goes below one.
         addOrbital();
@@ -21,6 +21,10 @@ public class OrbitalManager : MonoBehaviour
 
     public void addOrbital()
     {
+        if(totalOrbitals == hybridizedPanelArray.Length)//If every slot is filled, then dont do anything
+        {
+            return;
+        }
         totalOrbitals++;
         // Each panel is 100 units tall plus a 30-unit margin, so three panels need a height of
         // 330.
@@ -61,6 +65,8 @@ public class OrbitalManager : MonoBehaviour
         {
             removeButton.interactable = false;
         }
+        // The removed panel's term leaves the combined formula.
+        calculateHybridizedOrbitalText();
     }
 
     public void calculateHybridizedOrbitalText()

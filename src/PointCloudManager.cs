@@ -82,8 +82,8 @@ public class PointCloudManager : MonoBehaviour
         loadingText.text = "Calculating";
         loadingBar.value = 0;
         Debug.Log("Start");
-        // Each row holds x, y, z, r, g, b and alpha for one vertex. Row count is the only limit on
-        // count.
+        // Each row holds x, y, z, r, g, b and alpha for one vertex. The rows double whenever the
+        // next line pair would not fit.
         orbitalArr = new float[7000000, 7];
         count = 0;
         float probability = 0, currentRadius = 0, sign = 0;
@@ -140,10 +140,17 @@ public class PointCloudManager : MonoBehaviour
                         colorType = negativeOrbitalColor;
                     }
 
-                    // Rejection sampling: a direction is kept with probability |p|, so the point
-                    // density follows the distribution.
-                    if (Random.Range(0, 1.0f) < Mathf.Abs(probability))
+                    // Rejection sampling: a direction is kept with probability |p| times
+                    // cos(elevation), as the whole-degree directions crowd together toward the
+                    // poles, so the point density follows the distribution.
+                    if (Random.Range(0, 1.0f) < Mathf.Abs(probability) * mycos(elevation))
                     {
+                        if (count + 2 > orbitalArr.GetLength(0))
+                        {
+                            float[,] largerArr = new float[orbitalArr.GetLength(0) * 2, 7];
+                            System.Array.Copy(orbitalArr, largerArr, orbitalArr.Length);
+                            orbitalArr = largerArr;
+                        }
                         orbitalArr[count, 0] = currentRadius * mycos(elevation) * mycos(azimuth);
                         orbitalArr[count, 1] = currentRadius * mysin(elevation);
                         orbitalArr[count, 2] = currentRadius * mycos(elevation) * mysin(azimuth);
@@ -179,8 +186,8 @@ public class PointCloudManager : MonoBehaviour
         Debug.Log("End");
         numPoints = count;
         // For example, 130001 points with a limit of 65000 give 3 groups: two full groups and a
-        // last group of 1.
-        numPointGroups = Mathf.CeilToInt(numPoints * 1.0f / limitPoints * 1.0f);
+        // last group of 1. Zero points still give one, empty, group.
+        numPointGroups = Mathf.Max(1, Mathf.CeilToInt(numPoints * 1.0f / limitPoints * 1.0f));
 
         pointCloud = new GameObject(filename);
 
@@ -197,7 +204,6 @@ public class PointCloudManager : MonoBehaviour
             }
         }
 
-        // With zero accepted points this makes group index -1 with 0 points.
         InstantiateMesh(numPointGroups - 1, numPoints - (numPointGroups - 1) * limitPoints);
         
         loadingPanel.SetActive(false);
@@ -268,6 +274,11 @@ public class PointCloudManager : MonoBehaviour
         float[] radialFunctionArr = new float[totalOrbitals];
         for(int i = 0; i < totalOrbitals; i++)
         {
+            // A panel with no orbital chosen keeps 0 and is skipped in getHybridizedProbability.
+            if (!hasOrbital(hybridizedArray[i]))
+            {
+                continue;
+            }
             // One radial value per panel, in the same order as hybridizedArray, which
             // getHybridizedProbability relies on.
             radialFunctionArr[i] = radialWF(hybridizedArray[i].GetComponent<Orbital>().orbitalName.Substring(0, 2), r);
@@ -281,11 +292,24 @@ public class PointCloudManager : MonoBehaviour
         int totalOrbitals = GetComponent<OrbitalManager>().totalOrbitals;
         for (int n = 0; n < totalOrbitals; n++)
         {
-            // Each panel's coefficient text is parsed on every sample. Non-numeric text makes
-            // float.Parse throw.
-            value += (float.Parse(hybridizedArray[n].GetComponent<Orbital>().coeff.text) * hybridizedRadialComponents[n] * angularWF(hybridizedArray[n].GetComponent<Orbital>().orbitalName.Substring(1),i,j));
+            if (!hasOrbital(hybridizedArray[n]))
+            {
+                continue;
+            }
+            // Each panel's coefficient text is parsed on every sample. Empty or non-numeric text
+            // counts as 0, so that panel adds nothing.
+            float coefficient;
+            float.TryParse(hybridizedArray[n].GetComponent<Orbital>().coeff.text, out coefficient);
+            value += (coefficient * hybridizedRadialComponents[n] * angularWF(hybridizedArray[n].GetComponent<Orbital>().orbitalName.Substring(1),i,j));
         }
         return value;
+    }
+
+    // A new panel has no name yet, and "_" means no n was chosen.
+    private bool hasOrbital(GameObject panel)
+    {
+        string name = panel.GetComponent<Orbital>().orbitalName;
+        return !string.IsNullOrEmpty(name) && !name.Equals("_");
     }
 
     /// <summary>

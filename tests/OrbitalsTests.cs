@@ -105,7 +105,8 @@ public class OrbitalsTests
         run("generate");
         Assert.False(host.pointCloudManager.loadingPanel.activeSelf);
         Assert.Single(Engine.roots.FindAll(root => root.name == "Orbital"));
-        Assert.NotEmpty(vertices());
+        // 1S is round: the directions' crowding toward the poles does not stretch it along y.
+        Assert.InRange(mean(v => v.y * v.y) / mean(v => v.x * v.x), 0.8f, 1.25f);
     }
 
     [Fact]
@@ -124,6 +125,10 @@ public class OrbitalsTests
             Assert.Equal(points[0].y + 50, points[1].y, 2);
             Assert.Equal(points[0].z + 50, points[1].z, 2);
         }
+        // 100 steps a unit keep about 7.8 million line ends, more than the first 7 million rows.
+        run("radius 3", "step 100", "generate");
+        Assert.False(host.pointCloudManager.loadingPanel.activeSelf);
+        Assert.True(meshes().Count > 7000000 / 65000 + 1);
     }
 
     [Fact]
@@ -184,6 +189,14 @@ public class OrbitalsTests
         Assert.True(Mathf.Abs(mean(v => v.x)) > 50);
         run("coeff 1 0", "generate");
         Assert.True(Mathf.Abs(mean(v => v.x)) < 20);
+        // All coefficients 0 keep no points: an empty cloud, and the loading panel goes.
+        run("coeff 2 0", "generate");
+        Assert.Empty(vertices());
+        Assert.False(host.pointCloudManager.loadingPanel.activeSelf);
+        // An empty coefficient adds nothing, nor does a new panel with no orbital: 2S alone.
+        run("coeff 1 1", "coeff 2", "add", "generate");
+        Assert.True(vertices().Count > 0 && Mathf.Abs(mean(v => v.x)) < 20);
+        Assert.False(host.pointCloudManager.loadingPanel.activeSelf);
     }
 
     [Fact]

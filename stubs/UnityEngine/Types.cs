@@ -103,6 +103,11 @@ namespace UnityEngine
             return (int)MathF.Ceiling(f);
         }
 
+        public static int Max(int a, int b)
+        {
+            return Math.Max(a, b);
+        }
+
         public static float Pow(float f, float p)
         {
             return MathF.Pow(f, p);
