@@ -274,8 +274,9 @@ public class PointCloudManager : MonoBehaviour
         float[] radialFunctionArr = new float[totalOrbitals];
         for(int i = 0; i < totalOrbitals; i++)
         {
-            // A panel with no orbital chosen keeps 0 and is skipped in getHybridizedProbability.
-            if (!hasOrbital(hybridizedArray[i]))
+            // A new panel has no name yet, and "_" means no n was chosen: such a panel keeps 0.
+            string name = hybridizedArray[i].GetComponent<Orbital>().orbitalName;
+            if (string.IsNullOrEmpty(name) || name.Equals("_"))
             {
                 continue;
             }
@@ -292,7 +293,8 @@ public class PointCloudManager : MonoBehaviour
         int totalOrbitals = GetComponent<OrbitalManager>().totalOrbitals;
         for (int n = 0; n < totalOrbitals; n++)
         {
-            if (!hasOrbital(hybridizedArray[n]))
+            // A zero radial part, as for a panel with no orbital chosen, adds nothing.
+            if (hybridizedRadialComponents[n] == 0)
             {
                 continue;
             }
@@ -303,13 +305,6 @@ public class PointCloudManager : MonoBehaviour
             value += (coefficient * hybridizedRadialComponents[n] * angularWF(hybridizedArray[n].GetComponent<Orbital>().orbitalName.Substring(1),i,j));
         }
         return value;
-    }
-
-    // A new panel has no name yet, and "_" means no n was chosen.
-    private bool hasOrbital(GameObject panel)
-    {
-        string name = panel.GetComponent<Orbital>().orbitalName;
-        return !string.IsNullOrEmpty(name) && !name.Equals("_");
     }
 
     /// <summary>
