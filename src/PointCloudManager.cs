@@ -91,7 +91,7 @@ public class PointCloudManager : MonoBehaviour
         for (int index = 0; index <= iterations; index++)
         {
             // stepSize must not be zero, or this division has no defined result.
-            currentRadius = (float)index / (float)stepSize; // set r
+            currentRadius = (float)index / stepSize; // set r
 
             float colorVal = 0;
             Color colorType = Color.white;
@@ -178,7 +178,7 @@ public class PointCloudManager : MonoBehaviour
                     }
                 }
             }
-            loadingBar.value = (float)index / (float)iterations;
+            loadingBar.value = (float)index / iterations;
             loadingText.text = (int)(loadingBar.value * 100) + "%";
             // Yields once per shell so the progress bar redraws between shells.
             yield return null;
@@ -187,7 +187,7 @@ public class PointCloudManager : MonoBehaviour
         numPoints = count;
         // For example, 130001 points with a limit of 65000 give 3 groups: two full groups and a
         // last group of 1. Zero points still give one, empty, group.
-        numPointGroups = Mathf.Max(1, Mathf.CeilToInt(numPoints * 1.0f / limitPoints * 1.0f));
+        numPointGroups = Mathf.Max(1, Mathf.CeilToInt(numPoints * 1.0f / limitPoints));
 
         pointCloud = new GameObject(filename);
 
@@ -199,7 +199,7 @@ public class PointCloudManager : MonoBehaviour
             if (i % 10 == 0)
             {
                 loadingText.text = numPointGroups.ToString() + " PointGroups loading...";
-                loadingBar.value = (i) / ((float)(numPointGroups));
+                loadingBar.value = i / (float)numPointGroups;
                 yield return null;
             }
         }
@@ -282,7 +282,7 @@ public class PointCloudManager : MonoBehaviour
             }
             // One radial value per panel, in the same order as hybridizedArray, which
             // getHybridizedProbability relies on.
-            radialFunctionArr[i] = radialWF(hybridizedArray[i].GetComponent<Orbital>().orbitalName.Substring(0, 2), r);
+            radialFunctionArr[i] = radialWF(name.Substring(0, 2), r);
         }
         return radialFunctionArr;
     }
