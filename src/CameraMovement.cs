@@ -5,7 +5,7 @@ public class CameraMovement : MonoBehaviour
 {
     float yAxisAngle;
     float xAxisAngle;
-    float a, b, scale;
+    float horizontalStep, verticalStep, scale;
     bool startRotate;
 
     // Start is called before the first frame update
@@ -13,8 +13,8 @@ public class CameraMovement : MonoBehaviour
     {
         yAxisAngle = transform.localEulerAngles.y;
         xAxisAngle = transform.localEulerAngles.x;
-        a = 0.0f;
-        b= 0.0f;
+        horizontalStep = 0.0f;
+        verticalStep = 0.0f;
         scale = 10;
     }
 
@@ -47,13 +47,13 @@ public class CameraMovement : MonoBehaviour
         // squared to 0.0256.
         if (Input.GetAxis("Horizontal") != 0.0f || Input.GetAxis("Vertical") != 0.0f)
         {
-            a = Input.GetAxisRaw("Horizontal") * Time.deltaTime * scale;
-            a *= Mathf.Abs(a);
-            b = Input.GetAxisRaw("Vertical") * Time.deltaTime * scale;
-            b *= Mathf.Abs(b);
+            horizontalStep = Input.GetAxisRaw("Horizontal") * Time.deltaTime * scale;
+            horizontalStep *= Mathf.Abs(horizontalStep);
+            verticalStep = Input.GetAxisRaw("Vertical") * Time.deltaTime * scale;
+            verticalStep *= Mathf.Abs(verticalStep);
 
-            transform.Translate(Vector3.right * a);
-            transform.Translate(Vector3.forward * b);
+            transform.Translate(Vector3.right * horizontalStep);
+            transform.Translate(Vector3.forward * verticalStep);
             scale++;
         }
         else

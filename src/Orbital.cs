@@ -31,13 +31,13 @@ public class Orbital : MonoBehaviour
     {
         // Dropdown index 0 of dropN means nothing is selected. Index n offers l values 0..n-1, so
         // index 3 offers 0, 1 and 2.
-        int s = dropN.value;
-        if (s == 0)
+        int n = dropN.value;
+        if (n == 0)
         {
             return;
         }
         List<string> temp = new List<string>();
-        for (int i = 0; i < s; i++)
+        for (int i = 0; i < n; i++)
         {
             temp.Add("" + i);
         }
@@ -53,9 +53,9 @@ public class Orbital : MonoBehaviour
     {
         // There are 2l+1 options from -l to l. Later code reads the option index, not the m value,
         // so l=1 gives indices 0..2 for -1..1.
-        int s = dropL.value;
+        int l = dropL.value;
         List<string> temp = new List<string>();
-        for (int i = -s; i <= s; i++)
+        for (int i = -l; i <= l; i++)
         {
             temp.Add("" + i);
         }
